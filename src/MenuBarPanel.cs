@@ -15,7 +15,17 @@ public class MenuBarPanel : MonoBehaviour
     // Use this for initialization
     void Start() {
         mainMenuBarLeftButton.onClick.AddListener(MainMenuBarLeftButtonClickEvent);
-       
+        togglePlayButton.onClick.AddListener(TogglePlayButtonClickEvent);
+    }
+
+    void TogglePlayButtonClickEvent()
+    {
+        if (Time.timeScale > 0f)
+        {
+            GameManager.instance.Pause();
+        } else {
+            GameManager.instance.Play();
+        }
     }
 
     /// <summary>

@@ -67,12 +67,12 @@ public class NeuronDisplayPrefab : MonoBehaviour, IPointerEnterHandler, IPointer
      {
         NeuronDisplayPrefab NDP = botNNetPanel.GetNeuronDisplayPrefabById(neuronDep.depNeuron.id);
 
-        float angle = Vector2.Angle(neuronDepPrefab.transform.position, transform.position);
+        float angle = Vector2.Angle(NDP.transform.position, transform.position);
 
         GameObject newNeuronDep = GameObject.Instantiate(neuronDepPrefab, this.transform.position, Quaternion.Euler(new Vector3(0, 0, angle)));
         newNeuronDep.transform.SetParent(botNNetPanel.neuronDisplayBoard.transform, false);
 
-        Vector3 distanceVector = neuronDepPrefab.transform.position - this.transform.position;
+        Vector3 distanceVector = NDP.transform.position - this.transform.position;
 
 
         SpriteRenderer newRenderer = newNeuronDep.GetComponentInChildren<SpriteRenderer>();

@@ -1,0 +1,6 @@
+using System;
+
+[Serializable]
+public class BrainMakerConfigData {
+  public BrainMakerMutationRateData mutationRateData = new BrainMakerMutationRateData();
+}

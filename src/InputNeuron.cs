@@ -1,0 +1,16 @@
+/// <summary>
+/// Gives the value of the eye it is joined to.
+/// </summary>
+public class InputNeuron : BaseNeuron {
+  public Eye eye;
+
+  public InputNeuron() {
+    _base_type = "input";
+  }
+
+  public override float Evaluate() {
+    lastValue = eye == null ? 0f : eye.GetValue();
+    hasBeenEvaluatedThisTick = true;
+    return lastValue;
+  }
+}

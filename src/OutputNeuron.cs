@@ -1,0 +1,5 @@
+public class OutputNeuron : BaseNeuron {
+  public OutputNeuron() {
+    _base_type = "output";
+  }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Starts a training run of the current room.
+/// </summary>
+public class TrainingRoomRunPanel : MonoBehaviour
+{
+    public void Show()
+    {
+        GameManager.instance.boardManager.LoadTrainingRoom(GameManager.instance.trainingRoomData);
+        GameManager.instance.SetGameMode<TrainBasicGameMode>();
+        GameManager.instance.Play();
+        MenuManager menuManager = GameManager.instance.menuManager;
+        menuManager.menuBarPanel.gameObject.SetActive(true);
+        menuManager.botListPanel.gameObject.SetActive(true);
+        menuManager.botListPanel.Show();
+    }
+}

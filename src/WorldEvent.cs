@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class WorldEvent {
+  public GameObject tileObject;
+
+  public WorldEvent(GameObject _tileObject) {
+    tileObject = _tileObject;
+  }
+}
