@@ -55,7 +55,9 @@ public static class Host
 
     static void Act(string[] words, TextWriter output)
     {
-        string label = words.Length > 1 ? words[1] : "";
+        // A label may hold spaces, except for type; point and hover end with X Y.
+        int labelWords = words[0] == "type" ? 1 : words[0] == "point" || words[0] == "hover" ? words.Length - 3 : words.Length - 1;
+        string label = string.Join(" ", words, 1, Math.Max(labelWords, 0));
         GameObject target = Find(label);
         if (target == null)
         {
@@ -79,7 +81,7 @@ public static class Host
                 break;
             case "point":
             case "hover":
-                Input.mousePosition = new Vector3(Number(words[2]), Number(words[3]));
+                Input.mousePosition = new Vector3(Number(words[words.Length - 2]), Number(words[words.Length - 1]));
                 eventData.position = Input.mousePosition;
                 foreach (IPointerEnterHandler handler in Handlers<IPointerEnterHandler>(target)) handler.OnPointerEnter(eventData);
                 if (words[0] == "point")

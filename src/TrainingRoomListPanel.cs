@@ -30,9 +30,10 @@ public class TrainingRoomListPanel : MonoBehaviour
         foreach (TrainingRoomData trainingRoomData in TrainingRoomData.LoadAll())
         {
             GameObject obj = Instantiate(buttonPrefab);
-            obj.transform.SetParent(contentPanel, false);
             obj.name = trainingRoomData.name;
+            // Named while the copy is still active at the root, where GetComponentInChildren finds the label.
             obj.GetComponentInChildren<Text>().text = trainingRoomData.name;
+            obj.transform.SetParent(contentPanel, false);
             obj.GetComponent<Button>().onClick.AddListener(() => GameManager.instance.menuManager.ShowTrainingRoomEdit(trainingRoomData));
             roomButtons.Add(obj);
         }

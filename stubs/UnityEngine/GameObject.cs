@@ -60,7 +60,8 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() where T : class
         {
-            if (!activeInHierarchy && transform.parent != null) return null;
+            // As in Unity, only objects active in the hierarchy are searched.
+            if (!activeInHierarchy) return null;
             T own = GetComponent<T>();
             if (own != null) return own;
             foreach (Transform child in transform.children)
