@@ -134,12 +134,29 @@ public static class Host
         return roots;
     }
 
-    /// <summary>The first active object named label, else the first whose Text, own or a child's, reads label.</summary>
+    /// <summary>
+    /// The first active object named label, else the first whose Text, own or a child's, reads label.
+    /// "panel/label" looks for label inside the object found for panel.
+    /// </summary>
     public static GameObject Find(string label)
+    {
+        List<GameObject> scope = Roots();
+        GameObject found = null;
+        foreach (string part in label.Split('/'))
+        {
+            found = Find(scope, part);
+            if (found == null) return null;
+            scope = new List<GameObject>();
+            foreach (Transform child in found.transform) scope.Add(child.gameObject);
+        }
+        return found;
+    }
+
+    static GameObject Find(List<GameObject> scope, string label)
     {
         foreach (bool byName in new[] { true, false })
         {
-            foreach (GameObject root in Roots())
+            foreach (GameObject root in scope)
             {
                 GameObject found = Find(root, label, byName);
                 if (found != null) return found;

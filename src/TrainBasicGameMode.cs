@@ -66,7 +66,6 @@ public class TrainBasicGameMode : GameMode
 
         GameObject entityPrefab = GameManager.instance.prefabManager.GetPrefab("entity", "Bot");
         GameObject entityObject = Instantiate(entityPrefab, botController.speciesObject.spawnPosition, Quaternion.identity);
-        entityObject.name = botController.id;
         Entity entity = entityObject.GetComponent<Entity>();
         botController.AttachEntity(entity);
         entity.onDestroy.AddListener(worldEvent => OnBotDestroyed(botController));
