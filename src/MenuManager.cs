@@ -142,6 +142,8 @@ public class MenuManager : MonoBehaviour
         mainMenuBarLeftPanel.gameObject.SetActive(false);
         displaySettingsPanel.gameObject.SetActive(false);
         botSavePanel.gameObject.SetActive(false);
+        trainingRoomResultsPanel.gameObject.SetActive(false);
+        speciesStatsPanel.gameObject.SetActive(false);
     }
 
     public void HideRightHandPanels()

@@ -54,12 +54,12 @@ public class TrainBasicGameMode : GameMode
     }
 
     /// <summary>
-    /// A child of a random species' high-scoring bot, or a new bot, with a Bot entity at its
-    /// species' spawn position.
+    /// A new bot in the first generation, later a child of a random species' high-scoring bot, with
+    /// a Bot entity at its species' spawn position.
     /// </summary>
     void SpawnBot()
     {
-        SpeciesObject parentSpecies = speciesManager.GetRandom();
+        SpeciesObject parentSpecies = trainBasicGameModeSaveStateData.generation == 0 ? null : speciesManager.GetRandom();
         spawningParent = parentSpecies == null ? null : parentSpecies.GetRandomHighScoringBotController();
         BotController botController = GameManager.instance.botManager.InitNewBot(spawningParent);
         spawningParent = null;
