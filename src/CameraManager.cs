@@ -34,9 +34,8 @@ public class CameraManager : MonoBehaviour
 
         if (paningEnabled && Input.GetMouseButton(0))
         {
-            // The board follows the mouse, so the camera moves the other way.
             Transform cameraTransform = Camera.main.transform;
-            cameraTransform.position = cameraTransform.position - (Input.mousePosition - lastMousePosition);
+            cameraTransform.position = cameraTransform.position + (Input.mousePosition - lastMousePosition);
         }
         lastMousePosition = Input.mousePosition;
     }

@@ -18,7 +18,6 @@ public class LevelBuilderGameObjectSelectButton : MonoBehaviour
         type = _type;
         nameText.text = prefab.name;
         GetComponent<Button>().onClick.AddListener(ClickEvent);
-        Deselct();
     }
 
     void ClickEvent()

@@ -87,6 +87,6 @@ public class LevelBuilderTests
         Drive.Do("drag 5 5");
         Assert.Equal(new Vector3(), cameraTransform.position);
         Drive.Do("click moveCameraButton", "drag 5 -3");
-        Assert.Equal(new Vector3(-5, 3), cameraTransform.position);
+        Assert.Equal(new Vector3(5, -3), cameraTransform.position);
     }
 }

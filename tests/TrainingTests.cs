@@ -132,13 +132,16 @@ public class TrainingTests
         Assert.Same(a, manager.AddBot(BotWithWeights(0.9f), first));
         Assert.Equal(2, manager.realMaxSpawnCount);
 
+        List<BotController> scored = Enumerable.Range(0, 7).Select(i => bots.InitNewBot()).ToList();
         for (int i = 0; i < 7; i++)
         {
-            manager.AddScore(a.organisims[i % a.organisims.Count], i);
+            a.AddBot(scored[i]);
+            manager.AddScore(scored[i], i);
         }
         Assert.Equal(new float[] { 6, 5, 4, 3, 2 }, a.fitnessSortingBlock.storedStats.Select(s => s.score));
+        Assert.Equal(new[] { true, true, false }, scored.Take(3).Select(bot => bot.readyForCleanup));
         Assert.Equal(6f, manager.globalHighScore);
-        Assert.Contains(a.fitnessSortingBlock.GetBotControllers(), bot => bot == a.GetRandomHighScoringBotController());
+        Assert.Contains(a.GetRandomHighScoringBotController(), a.fitnessSortingBlock.GetBotControllers());
 
         int extinct = 0;
         manager.OnSpeciesExtinct(() => extinct++);

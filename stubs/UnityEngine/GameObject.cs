@@ -224,9 +224,6 @@ namespace UnityEngine
             set { SetParent(value); }
         }
 
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
-
         public Vector3 position
         {
             get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }
