@@ -152,7 +152,6 @@ namespace UnityEngine
             {
                 // As in Unity, an exception in a message is logged and the frame goes on.
                 Debug.LogError(GetType().Name + "." + message + ": " + e.InnerException);
-                PlayerLoop.errors.Add(e.InnerException);
             }
         }
     }
@@ -163,8 +162,6 @@ namespace UnityEngine
     /// </summary>
     public static class PlayerLoop
     {
-        public static readonly List<Exception> errors = new List<Exception>();
-
         public static void Frame()
         {
             // Behaviours made active by a Start also start before this frame's updates.
@@ -203,7 +200,6 @@ namespace UnityEngine
         public static void Reset()
         {
             GameObject.scene.Clear();
-            errors.Clear();
             Time.timeScale = 1f;
             Input.mousePosition = new Vector3();
             Input.mouseScrollDelta = new Vector2();
