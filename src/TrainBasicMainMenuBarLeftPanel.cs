@@ -18,9 +18,9 @@ public class TrainBasicMainMenuBarLeftPanel : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // This bar assumes the current game mode is a TrainBasicGameMode; the cast throws
-        // otherwise.
-        gameMode = (TrainBasicGameMode)GameManager.instance.gameMode;
+        // Null when the current game mode is not a TrainBasicGameMode, as in the level builder,
+        // where only exit is of use.
+        gameMode = GameManager.instance.gameMode as TrainBasicGameMode;
 
         speciesListShowButton.onClick.AddListener(SpeciesListShowButtonClick);
         trainingRoomSaveStateButton.onClick.AddListener(TrainingRoomSaveStateButtonClickEvent);
@@ -56,11 +56,12 @@ public class TrainBasicMainMenuBarLeftPanel : MonoBehaviour
         GameManager.instance.menuManager.HideOverlays();
         SpeciesObject speciesObject1 = null;
         SpeciesObject speciesObject2 = null;
+        if (gameMode.speciesManager.species.Count < 2)
+        {
+            return;
+        }
 
-
-        // Draws random pairs until two species with different ids are found; with fewer than two
-        // distinct species this loop never ends, and a null from GetRandom for the first species
-        // would throw on the id check.
+        // Draws random pairs until two species with different ids are found.
         while (speciesObject1 == null || speciesObject2 == null)
         {
             speciesObject1 = gameMode.speciesManager.GetRandom();
