@@ -29,7 +29,6 @@ public static class Scene
         Prefab("LevelBuilderGameObjectSelectButton", typeof(Button), typeof(LevelBuilderGameObjectSelectButton));
         Child(Prefab("NeuronDep"), "sprite").AddComponent<SpriteRenderer>();
         Prefab("NeuronDisplayPrefab", typeof(NeuronDisplayPrefab));
-        Prefab("Line", typeof(LineRenderer));
         Prefab("StatsText", typeof(Text));
         Prefab("Toggle", typeof(Toggle));
         Child(prefabs["Toggle"], "Text").AddComponent<Text>();
@@ -114,10 +113,6 @@ public static class Scene
             {
                 value = Child(owner, name).transform;
             }
-            else if (type == typeof(Material))
-            {
-                value = new Material(Shader.Find("Sprites/Default"));
-            }
             else if ((type == typeof(BotListScrollView) || type == typeof(SpeciesListSelectScrollView)) && component.GetType().Name.EndsWith("Panel"))
             {
                 value = Child(owner, name).AddComponent(type);
@@ -146,7 +141,6 @@ public static class Scene
                 return prefabs["RoomButton"];
             case "neuronDisplayPrefab": return prefabs["NeuronDisplayPrefab"];
             case "neuronDepPrefab": return prefabs["NeuronDep"];
-            case "linePrefab": return prefabs["Line"];
             case "statsTextPrefab": return prefabs["StatsText"];
             case "tileMultiSelectScrollViewTogglePrefab": return prefabs["Toggle"];
             case "neuronDisplayBoard":

@@ -33,12 +33,10 @@ public class BotBiologyData {
     foreach (EyeData eye in eyes) {
       copy.eyes.Add(new EyeData(eye.x, eye.y));
     }
-    if (copy.eyes.Count > 0) {
-      EyeData moved = copy.eyes[UnityEngine.Random.Range(0, copy.eyes.Count)];
-      int direction = UnityEngine.Random.Range(0, 4);
-      moved.x += direction == 1 ? 1 : direction == 3 ? -1 : 0;
-      moved.y += direction == 0 ? 1 : direction == 2 ? -1 : 0;
-    }
+    EyeData moved = copy.eyes[UnityEngine.Random.Range(0, copy.eyes.Count)];
+    int direction = UnityEngine.Random.Range(0, 4);
+    moved.x += direction == 1 ? 1 : direction == 3 ? -1 : 0;
+    moved.y += direction == 0 ? 1 : direction == 2 ? -1 : 0;
     return copy;
   }
 

@@ -34,7 +34,7 @@ public class BotController : ScriptableObject {
     foreach (BotBiologyData.EyeData eyeData in botBiology.eyes) {
       bioInputs.Add(new Eye(this, eyeData.x, eyeData.y));
     }
-    for (int i = 0; i < nNet.inputNeurons.Count && i < bioInputs.Count; i++) {
+    for (int i = 0; i < nNet.inputNeurons.Count; i++) {
       nNet.inputNeurons[i].eye = bioInputs[i];
     }
   }
@@ -69,7 +69,7 @@ public class BotController : ScriptableObject {
     }
     int best = -1;
     float bestValue = 0.5f;
-    for (int i = 0; i < nNet.outputNeurons.Count && i < MOVE_X.Length; i++) {
+    for (int i = 0; i < nNet.outputNeurons.Count; i++) {
       float value = nNet.outputNeurons[i].Evaluate();
       if (value > bestValue) {
         best = i;

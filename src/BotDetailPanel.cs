@@ -23,8 +23,8 @@ public class BotDetailPanel : MonoBehaviour
     {
         botController = _botController;
         infoText.text = "Id: " + botController.id + "\n";
-        infoText.text += "Species: " + (botController.speciesObject == null ? "" : botController.speciesObject.id) + "\n";
-        infoText.text += "Score: " + (botController.botFitnessController == null ? 0f : botController.botFitnessController.cumulativeScore) + "\n";
+        infoText.text += "Species: " + botController.speciesObject.id + "\n";
+        infoText.text += "Score: " + botController.botFitnessController.cumulativeScore + "\n";
     }
 
     public void Show()

@@ -9,7 +9,7 @@ public class InputNeuron : BaseNeuron {
   }
 
   public override float Evaluate() {
-    lastValue = eye == null ? 0f : eye.GetValue();
+    lastValue = eye.GetValue();
     hasBeenEvaluatedThisTick = true;
     return lastValue;
   }

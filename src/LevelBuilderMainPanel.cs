@@ -9,7 +9,7 @@ public class LevelBuilderMainPanel : MonoBehaviour, IPointerClickHandler
     public void OnPointerClick(PointerEventData eventData)
     {
         LevelBuilderSidebarPanel sidebar = GameManager.instance.menuManager.levelBuilderSidebar;
-        if (sidebar.mode != LevelBuilderSidebarPanel.LevelBuilderMode.PLACE_OBJECT || sidebar.levelBuilderGameObjectSelectButton == null)
+        if (sidebar.mode != LevelBuilderSidebarPanel.LevelBuilderMode.PLACE_OBJECT)
         {
             return;
         }

@@ -12,7 +12,7 @@ public class ObjectPoolCollection
     {
         foreach (GameObject obj in objects)
         {
-            if (obj != null && !obj.activeSelf)
+            if (!obj.activeSelf)
             {
                 return obj;
             }

@@ -63,8 +63,7 @@ namespace UnityEngine
     public class Material : Object
     {
         public Color color = Color.white;
-        public Shader shader;
-        public Material(Shader shader) { this.shader = shader; }
+        public Material(Shader shader) { }
     }
 
     public class Renderer : Component

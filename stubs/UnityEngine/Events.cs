@@ -16,7 +16,6 @@ namespace UnityEngine.Events
     {
         protected readonly List<TAction> listeners = new List<TAction>();
         public void AddListener(TAction call) { listeners.Add(call); }
-        public void RemoveListener(TAction call) { listeners.Remove(call); }
     }
 
     public class UnityEvent : UnityEventBase<UnityAction>

@@ -12,8 +12,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         public bool activeSelf { get; internal set; } = true;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -214,11 +212,7 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Quaternion rotation = Quaternion.identity;
 
-        public Transform parent
-        {
-            get { return parentTransform; }
-            set { SetParent(value); }
-        }
+        public Transform parent { get { return parentTransform; } }
 
         public Vector3 position
         {
