@@ -41,6 +41,13 @@ public static class Drive
 
     public static MenuManager Menus { get { return GameManager.instance.menuManager; } }
 
+    /// <summary>The species of the species list's active buttons, in their order.</summary>
+    public static SpeciesObject[] ShownSpecies()
+    {
+        return Menus.speciesListPanel.speciesListSelectScrollView.speciesObjectSingleButtons
+            .Where(b => b != null && b.gameObject.activeSelf).Select(b => b.speciesObject).ToArray();
+    }
+
     /// <summary>The names of the MenuManager panels that are active.</summary>
     public static string[] ActivePanels()
     {

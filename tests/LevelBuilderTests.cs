@@ -61,6 +61,18 @@ public class LevelBuilderTests
     }
 
     [Fact]
+    public void TheLeftMenuExitsTheBuilderAndStillServesALaterRun()
+    {
+        Edit();
+        Drive.Do("click mainMenuBarLeftButton", "click exitButton");
+        Assert.Equal(new[] { "mainMenuPanel" }, Drive.ActivePanels());
+
+        Drive.Do("click TrainingRoomsButton", "click newButton", "click runButton", "frames 100", "click mainMenuBarLeftButton", "click speciesListShowButton");
+        TrainBasicGameMode mode = (TrainBasicGameMode)GameManager.instance.gameMode;
+        Assert.Equal(mode.speciesManager.species.Values.OrderBy(s => s.id), Drive.ShownSpecies().OrderBy(s => s.id));
+    }
+
+    [Fact]
     public void ZoomResizesTheLinesOfOpenGraphs()
     {
         Drive.Run(100);

@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -26,7 +28,7 @@ public class OverlayTests
         Drive.Do("click speciesListShowButton");
         SpeciesListPanel panel = Drive.Menus.speciesListPanel;
         var buttons = panel.speciesListSelectScrollView.speciesObjectSingleButtons.Where(b => b != null && b.gameObject.activeSelf).ToList();
-        Assert.Equal(mode.speciesManager.species.Values.OrderByDescending(s => s.LastSortableScore()).Select(s => s.LastSortableScore()), buttons.Select(b => b.speciesObject.LastSortableScore()));
+        Assert.Equal(mode.speciesManager.species.Values.OrderByDescending(s => s.LastSortableScore()).Select(s => s.LastSortableScore()), Drive.ShownSpecies().Select(s => s.LastSortableScore()));
         Assert.All(buttons, b => Assert.Equal(b.speciesObject.currentHighSortableScore.ToString(), b.maxScoreText.text));
 
         SpeciesObject species = buttons[0].speciesObject;
@@ -89,11 +91,44 @@ public class OverlayTests
         Assert.Equal(scores.Count, panel.maxLine.positionCount);
     }
 
+    /// <summary>A generation's results line, worked out from its bots' scores.</summary>
+    static string ExpectedScoreLine(int generation, List<float> scores)
+    {
+        List<float> all = scores.OrderByDescending(s => s).ToList();
+        List<float> kept = all.Take((all.Count + 1) / 2).ToList();
+        return "Gen " + generation + " - Max: " + kept[0] + " | " + all[0] + "  Min: " + kept.Last() + " | " + all.Last()
+            + "  Mean: " + kept.Sum() / kept.Count + " | " + all.Sum() / all.Count + "  Median: " + Median(kept) + " | " + Median(all);
+    }
+
+    static float Median(List<float> sorted)
+    {
+        int middle = sorted.Count / 2;
+        return sorted.Count % 2 == 1 ? sorted[middle] : (sorted[middle - 1] + sorted[middle]) / 2f;
+    }
+
     [Fact]
     public void BreedingResultsSettingsAndStateOverlays()
     {
-        TrainBasicGameMode mode = PausedRun();
-        Drive.Do("click botBreedingPanelShowButton");
+        // The run's scores by generation, taken from each bot's death.
+        Drive.Start();
+        Drive.Do("click TrainingRoomsButton", "click newButton", "click runButton");
+        TrainBasicGameMode mode = (TrainBasicGameMode)GameManager.instance.gameMode;
+        Dictionary<int, List<float>> deaths = new Dictionary<int, List<float>>();
+        HashSet<BotController> watched = new HashSet<BotController>();
+        for (int frame = 0; frame < 200; frame++)
+        {
+            foreach (BotController bot in GameManager.instance.botManager.GetAliveBots().Where(watched.Add))
+            {
+                int generation = mode.trainBasicGameModeSaveStateData.generation;
+                bot.entity.onDestroy.AddListener(e =>
+                {
+                    if (!deaths.ContainsKey(generation)) deaths[generation] = new List<float>();
+                    deaths[generation].Add(bot.botFitnessController.cumulativeScore);
+                });
+            }
+            Drive.Do("frames 1");
+        }
+        Drive.Do("click togglePlayButton", "click mainMenuBarLeftButton", "click botBreedingPanelShowButton");
         string[] lines = Drive.Menus.botBreedingPanel.infoText.text.Split('\n');
         Assert.StartsWith("Parent: ", lines[0]);
         Assert.NotEqual(lines[0].Split('(')[1], lines[1].Split('(')[1]);
@@ -103,7 +138,8 @@ public class OverlayTests
         Drive.Do("click mainMenuBarLeftButton", "click trainingRoomResultsButton");
         Assert.False(Drive.Menus.botBreedingPanel.gameObject.activeSelf);
         var scores = mode.trainBasicGameModeSaveStateData.generationScores;
-        Assert.Equal(scores.Select(TrainingRoomResultsPanel.ScoreLine), Drive.Menus.trainingRoomResultsPanel.infoText.text.TrimEnd('\n').Split('\n'));
+        Assert.True(scores.Count >= 2);
+        Assert.Equal(Enumerable.Range(0, scores.Count).Select(g => ExpectedScoreLine(g, deaths[g])), Drive.Menus.trainingRoomResultsPanel.infoText.text.TrimEnd('\n').Split('\n'));
 
         Drive.Do("click mainMenuBarLeftButton", "click trainingRoomSettingsButton", "type maxBotCountInputField many", "click trainingRoomSettingsPanel/saveButton");
         Assert.False(Drive.Menus.trainingRoomResultsPanel.gameObject.activeSelf);
@@ -123,18 +159,19 @@ public class OverlayTests
     }
 
     [Fact]
-    public void EachOverlayCloseButtonHidesIt()
+    public void BreedingWithOneSpeciesLeftReturnsAndTheRunGoesOn()
     {
-        PausedRun();
-        foreach (string[] overlay in new[] {
-            new[] { "speciesListShowButton", "speciesListPanel" }, new[] { "speciesStatsShowButton", "speciesStatsPanel" },
-            new[] { "botBreedingPanelShowButton", "botBreedingPanel" }, new[] { "trainingRoomResultsButton", "trainingRoomResultsPanel" },
-            new[] { "trainingRoomSettingsButton", "trainingRoomSettingsPanel" }, new[] { "trainingRoomSaveStateButton", "trainingRoomStateManagmentPanel" } })
+        TrainBasicGameMode mode = Drive.Run(1);
+        for (int i = 0; i < 40 && mode.speciesManager.species.Count > 1; i++)
         {
-            Drive.Do("click " + overlay[0]);
-            Assert.Contains(overlay[1], Drive.ActivePanels());
-            Drive.Do("click " + overlay[1] + "/closeButton", "click mainMenuBarLeftButton");
-            Assert.DoesNotContain(overlay[1], Drive.ActivePanels());
+            Drive.Do("frames 100");
         }
+        Assert.Single(mode.speciesManager.species);
+        int generation = mode.trainBasicGameModeSaveStateData.generation;
+        Task click = Task.Run(() => Drive.Do("click mainMenuBarLeftButton", "click botBreedingPanelShowButton"));
+        Assert.True(click.Wait(5000));
+        Assert.False(Drive.Menus.botBreedingPanel.gameObject.activeSelf);
+        Drive.Do("frames 100");
+        Assert.True(mode.trainBasicGameModeSaveStateData.generation > generation);
     }
 }

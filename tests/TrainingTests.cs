@@ -175,4 +175,21 @@ public class TrainingTests
         Assert.Null(GameManager.instance.GetComponent<GameMode>());
         Assert.Equal(0f, Time.timeScale);
     }
+
+    [Fact]
+    public void ASecondRunShowsItsOwnSpeciesAndBreedsItsOwnBots()
+    {
+        Drive.Run(300);
+        Drive.Do("click mainMenuBarLeftButton", "click speciesListShowButton", "click mainMenuBarLeftButton", "click exitButton", "click TrainingRoomsButton", "click newButton", "click runButton", "frames 5",
+            "click mainMenuBarLeftButton", "click speciesListShowButton");
+        TrainBasicGameMode mode = (TrainBasicGameMode)GameManager.instance.gameMode;
+        Assert.NotEmpty(Drive.ShownSpecies());
+        Assert.All(Drive.ShownSpecies(), s => Assert.Contains(s, mode.speciesManager.species.Values));
+
+        Drive.Do("click mainMenuBarLeftButton", "click botBreedingPanelShowButton");
+        IEnumerable<string> runBots = mode.speciesManager.species.Values.SelectMany(s => s.organisims).Select(b => b.id);
+        string[] parents = Drive.Menus.botBreedingPanel.infoText.text.Split('\n').Where(l => l.StartsWith("Parent: ")).ToArray();
+        Assert.Equal(2, parents.Length);
+        Assert.All(parents, line => Assert.Contains(line.Split(' ')[1], runBots));
+    }
 }
