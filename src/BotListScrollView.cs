@@ -36,9 +36,7 @@ public class BotListScrollView : MonoBehaviour
             if (button != null)
             {
                 button.gameObject.SetActive(false);
-                // This destroys only the BotSingleButton component; the hidden GameObject stays
-                // under contentPanel.
-                Destroy(button);
+                Destroy(button.gameObject);
             }
         }
 
@@ -77,13 +75,13 @@ public class BotListScrollView : MonoBehaviour
     }
 
     /// <summary>
-    /// Like Setup, this hides the button's GameObject and destroys only the component.
+    /// Like Setup, this hides the button's GameObject and destroys it.
     /// </summary>
     public void RemoveGameObject(BotSingleButton botSingleButton)
     {
         botSingleButton.gameObject.SetActive(false);
         botControllerSingleButtons.Remove(botSingleButton);
-        Destroy(botSingleButton);
+        Destroy(botSingleButton.gameObject);
     }
 
     public interface IBotControllerSingleButtonData

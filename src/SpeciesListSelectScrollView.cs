@@ -47,7 +47,7 @@ public class SpeciesListSelectScrollView : MonoBehaviour
             if (singleButton != null)
             {
                 singleButton.gameObject.SetActive(false);
-                Destroy(singleButton);
+                Destroy(singleButton.gameObject);
             }
         }
         speciesObjectSingleButtons.Clear();

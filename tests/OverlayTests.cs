@@ -25,8 +25,9 @@ public class OverlayTests
     public void SpeciesListShowsSpeciesBestFirstWithTheChosenOnesStatsAndMembers()
     {
         TrainBasicGameMode mode = PausedRun();
-        Drive.Do("click speciesListShowButton");
+        Drive.Do("click speciesListShowButton", "click mainMenuBarLeftButton", "click speciesListShowButton");
         SpeciesListPanel panel = Drive.Menus.speciesListPanel;
+        Assert.Equal(mode.speciesManager.species.Count, panel.speciesListSelectScrollView.contentPanel.Count());
         var buttons = panel.speciesListSelectScrollView.speciesObjectSingleButtons.Where(b => b != null && b.gameObject.activeSelf).ToList();
         Assert.Equal(mode.speciesManager.species.Values.OrderByDescending(s => s.LastSortableScore()).Select(s => s.LastSortableScore()), Drive.ShownSpecies().Select(s => s.LastSortableScore()));
         Assert.All(buttons, b => Assert.Equal(b.speciesObject.currentHighSortableScore.ToString(), b.maxScoreText.text));

@@ -102,6 +102,7 @@ public class TrainingTests
         Assert.False(Drive.Menus.botDetailPanel.gameObject.activeSelf);
         Assert.True(Drive.Menus.botListPanel.gameObject.activeSelf);
         Assert.Equal(bots.GetAliveBots().Count, BotButtons().Count);
+        Assert.Equal(BotButtons().Count, Drive.Menus.botListPanel.botListScrollView.contentPanel.Count());
     }
 
     static BotController BotWithWeights(float weight)
