@@ -67,7 +67,7 @@ public class NeuronDisplayPrefab : MonoBehaviour, IPointerEnterHandler, IPointer
      {
         NeuronDisplayPrefab NDP = botNNetPanel.GetNeuronDisplayPrefabById(neuronDep.depNeuron.id);
 
-        float angle = Vector2.Angle(NDP.transform.position, transform.position);
+        float angle = Vector2.SignedAngle(Vector2.right, NDP.transform.position - transform.position);
 
         GameObject newNeuronDep = GameObject.Instantiate(neuronDepPrefab, this.transform.position, Quaternion.Euler(new Vector3(0, 0, angle)));
         newNeuronDep.transform.SetParent(botNNetPanel.neuronDisplayBoard.transform, false);

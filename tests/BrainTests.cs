@@ -216,16 +216,18 @@ public class BrainTests
     }
 
     [Fact]
-    public void ConnectNeuronDepsSizesEachDependencyToItsMarker()
+    public void ConnectNeuronDepsPointsAndSizesEachDependencyToItsMarker()
     {
         BotController bot = NewBot();
         gm.menuManager.ShowNNetView(bot);
         Transform board = gm.menuManager.botNNetPanel.neuronDisplayBoard.transform;
         NeuronDisplayPrefab output = board.Select(t => t.GetComponent<NeuronDisplayPrefab>()).First(n => n != null && n.neuron == bot.nNet.outputNeurons[0]);
         output.ConnectNeuronDeps();
-        SpriteRenderer[] sprites = board.Where(t => t.name == "NeuronDep").Select(t => t.GetComponentInChildren<SpriteRenderer>()).ToArray();
-        Assert.Equal(output.neuron.dependencies.Count, sprites.Length);
+        Transform[] lines = board.Where(t => t.name == "NeuronDep").ToArray();
+        Assert.Equal(output.neuron.dependencies.Count, lines.Length);
         NeuronDisplayPrefab target = gm.menuManager.botNNetPanel.GetNeuronDisplayPrefabById(output.neuron.dependencies[0].depNeuron.id);
-        Assert.Equal((target.transform.position - output.transform.position).magnitude, sprites[0].size.x, 3);
+        Vector3 distance = target.transform.position - output.transform.position;
+        Assert.Equal(distance.magnitude, lines[0].GetComponentInChildren<SpriteRenderer>().size.x, 3);
+        Assert.Equal(System.Math.Atan2(distance.y, distance.x) * 180 / System.Math.PI, lines[0].rotation.z, 3);
     }
 }

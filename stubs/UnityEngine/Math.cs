@@ -21,6 +21,14 @@ namespace UnityEngine
             float dot = Mathf.Clamp((from.x * to.x + from.y * to.y) / denominator, -1f, 1f);
             return (float)(Math.Acos(dot) * 180.0 / Math.PI);
         }
+
+        public static Vector2 right { get { return new Vector2(1, 0); } }
+
+        /// <summary>Angle in degrees from one direction to another, counterclockwise positive.</summary>
+        public static float SignedAngle(Vector2 from, Vector2 to)
+        {
+            return Angle(from, to) * (from.x * to.y - from.y * to.x < 0 ? -1 : 1);
+        }
     }
 
     public struct Vector3
