@@ -30,12 +30,12 @@ public class TileFilterForm : MonoBehaviour
         }
         set
         {
-            this._tileFilterData = value;
-            // Setting null keeps the toggles as they are.
-            if(_tileFilterData == null)
+            // Setting null keeps the data and the toggles as they are.
+            if(value == null)
             {
                 return;
             }
+            this._tileFilterData = value;
 
             this.forceClimbToggle.isOn = this._tileFilterData.forceClimb;
             foreach (Toggle toggle in this.tileToggles)
