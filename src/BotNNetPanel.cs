@@ -92,7 +92,7 @@ public class BotNNetPanel : MonoBehaviour
         // markers by id.
         foreach (BaseNeuron neuron in botController.nNet.neurons.Values)
         {
-            NeuronDisplayPrefab neuronDisplayPrefab = InitNeuron(neuron);
+            InitNeuron(neuron);
         }
 
         UpdateNeuronDeps();
@@ -102,17 +102,17 @@ public class BotNNetPanel : MonoBehaviour
 
         infoText.text = string.Empty;
 
-        List<string> tox = new List<string>();
+        List<string> historyLines = new List<string>();
 
         foreach (NNetData.NNetMutateHistory his in botController.nNet.history)
         {
-            tox.Add(his.ToString());
+            historyLines.Add(his.ToString());
         }
 
         // Newest mutation entries go first.
-        tox.Reverse();
+        historyLines.Reverse();
 
-        foreach (string l in tox)
+        foreach (string l in historyLines)
         {
             infoText.text += l + "\n";
         }
@@ -409,12 +409,12 @@ public class BotNNetPanel : MonoBehaviour
             lineRenderer.startColor = c;
             lineRenderer.endColor = c;
 
-            NeuronDepLineHolder p = new NeuronDepLineHolder();
-            p.lineRenderer = lineRenderer;
-            p.neuronDep = dep;
-            p.baseNeuron = _neuronDisplayPrefab.neuron;
+            NeuronDepLineHolder lineHolder = new NeuronDepLineHolder();
+            lineHolder.lineRenderer = lineRenderer;
+            lineHolder.neuronDep = dep;
+            lineHolder.baseNeuron = _neuronDisplayPrefab.neuron;
 
-            lines.Add(p);
+            lines.Add(lineHolder);
         }
     }
 
@@ -430,9 +430,9 @@ public class BotNNetPanel : MonoBehaviour
 
         NeuronDep nD = null;
 
-        BaseNeuron nenotherNeuronDisplayPrefab = botController.nNet.neurons[id];
+        BaseNeuron connectingNeuron = botController.nNet.neurons[id];
 
-        foreach (NeuronDep dep in nenotherNeuronDisplayPrefab.dependencies)
+        foreach (NeuronDep dep in connectingNeuron.dependencies)
         {
             // With no break, the last matching dependency wins if several point to the same
             // neuron.
@@ -448,7 +448,7 @@ public class BotNNetPanel : MonoBehaviour
         }
 
         infoText.text = string.Empty;
-        infoText.text += "Connecting Neuron: " + nenotherNeuronDisplayPrefab.id + "\n";
+        infoText.text += "Connecting Neuron: " + connectingNeuron.id + "\n";
         infoText.text += "To Neuron: " + nD.depNeuron.id + "\n";
         infoText.text += "Weight: " + nD.weight + "\n";
 
