@@ -28,7 +28,7 @@ public class BotMemory {
   }
 
   public void RememberTile(WorldEvent worldEvent) {
-    var pos = worldEvent.tileObject.gameObject.transform.position;
+    var pos = worldEvent.tileObject.transform.position;
     // The int cast truncates toward zero, so x = 2.7 maps to 2, and both -0.5 and 0.5 map to 0.
     BotTileMemory tMem = AddTileMemory((int)pos.x, (int)pos.y);
     tMem.hasEntered = true;

@@ -115,7 +115,6 @@ public class SpeciesStatsPanel : MonoBehaviour, IPointerEnterHandler, IPointerEx
         // Snaps the pointer to the nearest generation, for example with xOffset 100 and xInc 20 a
         // pointer at x 147 gives round(2.35) = 2.
         int generationOfPoint = (int)Mathf.Round((mousePosition.x - this.xOffset) / this.xInc);
-        float xPosition = ((float)generationOfPoint * this.xInc) + this.xOffset;
 
 
         // The cursor spans the full board height at the pointer's x, not at the snapped
@@ -222,11 +221,10 @@ public class SpeciesStatsPanel : MonoBehaviour, IPointerEnterHandler, IPointerEx
     public Text DrawText(string message, Vector3 vector, Color color)
     {
         GameObject gObj = this.textObjectPool.GetInActive();
-        Vector3 vPosition = vector;
         Text textObj = null;
         if (gObj == null)
         {
-            gObj = Instantiate(this.statsTextPrefab, vPosition, Quaternion.identity);
+            gObj = Instantiate(this.statsTextPrefab, vector, Quaternion.identity);
             gObj.transform.SetParent(this.statDisplayBoard.transform, false);
             textObj = gObj.GetComponent<Text>();
             this.textObjectPool.objects.Add(gObj);
@@ -237,7 +235,7 @@ public class SpeciesStatsPanel : MonoBehaviour, IPointerEnterHandler, IPointerEx
             textObj = gObj.GetComponent<Text>();
             // A reused object is placed by world position while a new one gets the position at
             // creation, so the two paths need not agree.
-            gObj.transform.position = vPosition;
+            gObj.transform.position = vector;
         }
         textObj.text = message;
 
@@ -279,7 +277,7 @@ public class SpeciesStatsPanel : MonoBehaviour, IPointerEnterHandler, IPointerEx
         {
             if(obj != null)
             {
-                obj.gameObject.SetActive(false);
+                obj.SetActive(false);
             }
         }
         this.lines.Clear();
@@ -304,8 +302,6 @@ public class SpeciesStatsPanel : MonoBehaviour, IPointerEnterHandler, IPointerEx
         // stays on the board.
         this.maxScore = 0f;
         this.minScore = 0f;
-
-        IDictionary<string, SpeciesObject> dict = this.gameMode.speciesManager.species;
 
 
 

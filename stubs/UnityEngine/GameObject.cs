@@ -21,7 +21,6 @@ namespace UnityEngine
             scene.Add(this);
         }
 
-        public GameObject gameObject { get { return this; } }
         public Transform transform { get { return (Transform)components[0]; } }
 
         public bool activeInHierarchy
