@@ -57,7 +57,7 @@ public class BotListScrollView : MonoBehaviour
     public void AddGameObject(BotController botController)
     {
         //instantiate GameObject
-        GameObject gameObject = Instantiate(buttonPrefab) as GameObject;
+        GameObject gameObject = Instantiate(buttonPrefab);
 
         gameObject.transform.SetParent(null);
         gameObject.SetActive(true);

@@ -32,8 +32,7 @@ public class BotSingleButton : MonoBehaviour
         bot = _bot;
         botListScrollView = _botListScrollView;
 
-        Text text = nameText.GetComponent<Text>();
-        text.text = bot.id;
+        nameText.text = bot.id;
 
         // Without an entity no destroy listener is added, so the button stays after the bot is
         // gone.

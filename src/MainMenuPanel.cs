@@ -14,11 +14,8 @@ public class MainMenuPanel : MonoBehaviour
     void Start()
     {
 
-        var ChallengesButtonScript = ChallengesButton.GetComponent<Button>();
-        var TrainingRoomsButtonScript = TrainingRoomsButton.GetComponent<Button>();
-
-        ChallengesButtonScript.onClick.AddListener(BtnChallengesClick);
-        TrainingRoomsButtonScript.onClick.AddListener(BtnTrainingRoomsClick);
+        ChallengesButton.onClick.AddListener(BtnChallengesClick);
+        TrainingRoomsButton.onClick.AddListener(BtnTrainingRoomsClick);
     }
 
     void BtnChallengesClick()
