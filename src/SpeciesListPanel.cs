@@ -157,11 +157,11 @@ public class SpeciesListPanel : MonoBehaviour
         // Each Setup starts back in the basic view.
         this.displayMode = DisplayMode.BASIC;
 
-        var speciesObjectManager = new List<SpeciesObject>(this.speciesManager.species.Values);
+        var sortedSpeciesObjects = new List<SpeciesObject>(this.speciesManager.species.Values);
         // Sorted with y before x so the best LastSortableScore comes first: 5, 9, 2 becomes 9, 5,
         // 2.
-        speciesObjectManager.Sort((x, y) => y.LastSortableScore().CompareTo(x.LastSortableScore()));
-        this.speciesListSelectScrollView.Setup(speciesObjectManager);
+        sortedSpeciesObjects.Sort((x, y) => y.LastSortableScore().CompareTo(x.LastSortableScore()));
+        this.speciesListSelectScrollView.Setup(sortedSpeciesObjects);
     }
 
     /// <summary>
