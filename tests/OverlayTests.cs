@@ -15,7 +15,7 @@ public class OverlayTests
         return mode;
     }
 
-    static Vector3 Point(SpeciesStatsPanel panel, int generation, float score, float maxScore)
+    static Vector3 Point(int generation, float score, float maxScore)
     {
         int generations = ((TrainBasicGameMode)GameManager.instance.gameMode).trainBasicGameModeSaveStateData.generation;
         return new Vector3(600f / generations * generation + 200, 600f / maxScore * score);
@@ -67,9 +67,9 @@ public class OverlayTests
         }
         for (int g = 0; g < scores.Count; g++)
         {
-            Assert.Equal(Point(panel, g, scores[g].max, maxScore), panel.maxLine.GetPosition(g));
-            Assert.Equal(Point(panel, g, scores[g].preCull_min, maxScore), panel.preCull_minLine.GetPosition(g));
-            Assert.Equal(Point(panel, g, scores[g].median, maxScore).y, panel.medianLine.GetPosition(g).y, 3);
+            Assert.Equal(Point(g, scores[g].max, maxScore), panel.maxLine.GetPosition(g));
+            Assert.Equal(Point(g, scores[g].preCull_min, maxScore), panel.preCull_minLine.GetPosition(g));
+            Assert.Equal(Point(g, scores[g].median, maxScore).y, panel.medianLine.GetPosition(g).y, 3);
         }
 
         SpeciesObject species = mode.speciesManager.species.Values.First(s => s.historicalScoreInfo.Count > 1);
@@ -79,7 +79,7 @@ public class OverlayTests
         Assert.Equal(0.4f, panel.maxLine.material.color.a);
 
         GenerationScoreResultData last = species.historicalScoreInfo.Last();
-        Vector3 at = Point(panel, last.generation, 0, 1);
+        Vector3 at = Point(last.generation, 0, 1);
         Drive.Do("hover speciesStatsPanel " + at.x + " 10", "frames 1");
         Assert.Equal(at.x, panel.timeLineCurser.GetPosition(0).x);
         Assert.Equal("Gen: " + last.generation, panel.genText.text);
